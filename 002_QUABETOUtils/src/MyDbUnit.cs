@@ -1,0 +1,308 @@
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+using System.Web;
+using System.Data;
+using System.Data.SqlClient;
+using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Globalization;
+
+namespace QUABETO.Utils
+{
+    public class MyDbUnit
+    {
+        public bool CheckScalarRecordSet(string DegConn, string DegSQL)
+        {
+            bool answer;
+            SqlConnection myConn;
+            SqlCommand myComm;
+
+            myConn = new SqlConnection(DegConn);
+            myComm = new SqlCommand();
+
+            myComm.CommandType = CommandType.Text;
+            myComm.CommandText = DegSQL;
+            myComm.Connection = myConn;
+
+
+            myConn.Open();
+
+            answer = Conversions.ToBoolean(myComm.ExecuteScalar());
+
+            if (answer)
+            {
+                answer = true;
+            }
+            else
+            {
+                answer = false;
+            }
+
+            myConn.Close();
+
+            return answer;
+
+        }
+        public object ReturnScalarRecordSet(string DegConn, string DegSQL)
+        {
+
+
+            object answer;
+            SqlConnection myConn;
+            SqlCommand myComm;
+
+            myConn = new SqlConnection(DegConn);
+            myComm = new SqlCommand();
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("tr-TR");
+
+
+            myComm.CommandType = CommandType.Text;
+            myComm.CommandText = DegSQL;
+            myComm.Connection = myConn;
+
+            myConn.Open();
+            answer = RuntimeHelpers.GetObjectValue(myComm.ExecuteScalar());
+
+            object ReturnScalarRecordSet = RuntimeHelpers.GetObjectValue(answer);
+            myConn.Close();
+
+            return ReturnScalarRecordSet;
+        }
+        public void ExecSql(string DegConn, string DegSQL)
+        {
+
+            SqlConnection myConn;
+            SqlCommand myComm;
+
+            myConn = new SqlConnection(DegConn);
+            myComm = new SqlCommand();
+
+            myComm.CommandType = CommandType.Text;
+            myComm.CommandText = DegSQL;
+            myComm.Connection = myConn;
+
+            myConn.Open();
+            myConn.Close();
+        }
+        public void ExecNonQuerySql(string DegConn, string DegSQL)
+        {
+
+
+            SqlConnection myConn;
+            SqlCommand myComm;
+
+            myConn = new SqlConnection(DegConn);
+            myComm = new SqlCommand();
+
+            myComm.CommandType = CommandType.Text;
+            myComm.CommandText = DegSQL;
+            myComm.Connection = myConn;
+
+            myConn.Open();
+            myComm.ExecuteNonQuery();
+            myConn.Close();
+        }
+        public void FillDataAdapter(string DegConn, DataSet DegDs, string DegDsString, string DegSQL)
+        {
+            SqlDataAdapter MyDataAdapter;
+            SqlConnection myConn;
+            SqlCommand myComm;
+
+            myConn = new SqlConnection(DegConn);
+            myComm = new SqlCommand();
+
+            MyDataAdapter = new SqlDataAdapter();
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("tr-TR");
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo("tr-TR");
+
+            myComm.CommandType = CommandType.Text;
+            myComm.CommandText = DegSQL;
+            myComm.Connection = myConn;
+
+            myConn.Open();
+
+            MyDataAdapter.SelectCommand = myComm;
+            MyDataAdapter.Fill(DegDs, DegDsString);
+            myConn.Close();
+        }
+        public void BindComboListe(string DegConn, string Sql, DropDownList DDList, string Txt, string Val, bool FirstItem = false)
+        {
+            object ds;
+
+
+            SqlConnection Conn;
+            SqlDataAdapter da;
+
+            Conn = new SqlConnection(DegConn);
+            da = new SqlDataAdapter(Sql, Conn);
+            ds = new DataSet();
+
+            //$ CList = Combo List
+            da.Fill((DataSet)ds, "CList");
+            DDList.DataSource = RuntimeHelpers.GetObjectValue(NewLateBinding.LateGet(NewLateBinding.LateGet(ds, null, "Tables", new object[] { "CList" }, null, null, null), null, "DefaultView", new object[0], null, null, null));
+            DDList.DataTextField = Txt;
+            DDList.DataValueField = Val;
+
+
+            DDList.DataBind();
+            if (FirstItem)
+                DDList.Items.Insert(0, new ListItem(""));
+            Conn.Close();
+        }
+
+        public void KayitGir(string ConnStr, string SqlStr, System.Web.UI.HtmlControls.HtmlGenericControl Message, bool ShowMsg = true)
+        {
+            SqlCommand MyCommand;
+            SqlConnection MyConnection;
+
+            MyConnection = new SqlConnection(ConnStr);
+            MyCommand = new SqlCommand(SqlStr, MyConnection);
+            MyCommand.Connection.Open();
+
+            try
+            {
+                MyCommand.ExecuteNonQuery();
+
+                if (ShowMsg)
+                {
+                    Message.InnerHtml = "Yeni Kayıt Eklendi";
+                    Message.Style["color"] = "Navy";
+                }
+            }
+            catch (SqlException e)
+            {
+                ProjectData.SetProjectError(e);
+                SqlException myEx = e;
+                if (ShowMsg)
+                {
+                    if (myEx.Number == 2627)
+                    {
+                        Message.InnerHtml = "Hata: Kayıt Daha Önce Girilmiş !";
+                    }
+                    else
+                    {
+                        Message.InnerHtml = "Hata: Kayıt Oluşturulamadı, Tüm Alanları Kontrol Ediniz !";
+                    }
+                    Message.Style["color"] = "red";
+                }
+                ProjectData.ClearProjectError();
+
+            }
+            MyCommand.Connection.Close();
+        }
+
+        public void KayitGir1(string ConnStr, SqlCommand SqlCmd, System.Web.UI.HtmlControls.HtmlGenericControl Message, bool ShowMsg = true)
+        {
+
+            SqlCmd.Connection.Open();
+            try
+            {
+                SqlCmd.ExecuteNonQuery();
+
+                if (ShowMsg == true)
+                {
+                    Message.InnerHtml = "Kayıt Güncellendi";
+                    Message.Style["color"] = "Navy";
+                }
+            }
+            catch (SqlException e)
+            {
+                ProjectData.SetProjectError(e);
+                SqlException myEx = e;
+                if (ShowMsg == true)
+                {
+                    if (myEx.Number == 2627)
+                    {
+                        Message.InnerHtml = "Hata: Kayıt Daha Önce Girilmiş !";
+                    }
+                    else
+                    {
+                        Message.InnerHtml = "Hata: Kayıt Oluşturulamadı, Tüm Alanları Kontrol Ediniz !";
+                    }
+                    Message.Style["color"] = "red";
+                }
+                ProjectData.ClearProjectError();
+
+            }
+            SqlCmd.Connection.Close();
+        }
+
+        public void KayitUpd(string ConnStr, SqlCommand SqlCmd, System.Web.UI.HtmlControls.HtmlGenericControl Message, DataGrid dg, bool ShowMsg = true)
+        {
+
+            SqlCmd.Connection.Open();
+            try
+            {
+                SqlCmd.ExecuteNonQuery();
+                if (ShowMsg)
+                {
+                    Message.InnerHtml = "Kayıt Güncellendi";
+                    Message.Style["color"] = "Navy";
+                }
+                dg.EditItemIndex = -1;
+
+            }
+            catch (SqlException e)
+            {
+                ProjectData.SetProjectError(e);
+                SqlException myEx = e;
+                if (ShowMsg)
+                {
+                    if (myEx.Number == 2627)
+                    {
+                        Message.InnerHtml = "Hata: Kayıt Daha Önce Girilmiş !";
+                    }
+                    else
+                    {
+                        Message.InnerHtml = "Hata: Kayıt Güncellenemedi, Tüm Alanları Kontrol Ediniz !";
+                    }
+                    Message.Style["color"] = "red";
+                }
+                ProjectData.ClearProjectError();
+
+            }
+            SqlCmd.Connection.Close();
+        }
+
+        public void KayitSil(string ConnStr, string SqlStr, System.Web.UI.HtmlControls.HtmlGenericControl Message, bool ShowMsg = true)
+        {
+            SqlCommand MyCommand;
+            SqlConnection MyConnection;
+            MyConnection = new SqlConnection(ConnStr);
+            MyCommand = new SqlCommand(SqlStr, MyConnection);
+            MyCommand.Connection.Open();
+            try
+            {
+                MyCommand.ExecuteNonQuery();
+                if (ShowMsg)
+                {
+                    Message.InnerHtml = "Kayıt Silindi";
+                    Message.Style["color"] = "Navy";
+                }
+            }
+            catch (SqlException e)
+            {
+                ProjectData.SetProjectError(e);
+                SqlException myEx = e;
+                if (ShowMsg)
+                {
+                    if (myEx.Number == 547)
+                    {
+                        Message.InnerHtml = "Hata: Kayıda Bağlı Detay Bilgiler Mevcut, Kayıt Silinemez !";
+                    }
+                    else
+                    {
+                        Message.InnerHtml = "Hata: Kayıt Silinemedi !";
+                    }
+                    Message.Style["color"] = "red";
+                }
+                ProjectData.ClearProjectError();
+
+            }
+            MyCommand.Connection.Close();
+
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+using System.Web;
+using System.Data.SqlClient;
+using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
+using File = System.IO.File;
+
+namespace QUABETO.Utils
+{
+    public class MySystemUnit
+    {
+        public bool FileExists(int DegFileName, string DegServerPath, string DegFileFormat)
+        {
+            bool answer;
+            string Cnt;
+            //$ Belirtilen isimde dosya var mı ?
+            Cnt = DegServerPath + Conversions.ToString(DegFileName) + DegFileFormat;
+            if (File.Exists(Strings.Trim(Cnt)))
+            {
+                answer = true;
+            }
+            else
+            {
+                answer = false;
+            }
+            return answer;
+        }
+    }
+}
