@@ -17,9 +17,10 @@ namespace GardeVik
         {
             try
             {
-                // If loading throws, authConfig stays null and construction still succeeds;
-                // members that read it will then throw NullReferenceException.
+                // If loading or validation throws, the stack trace goes to standard error and
+                // construction still succeeds; members that read a missing setting then fail.
                 authConfig = ConfigurationManager.getAuthParameters();
+                validateAuthConfig();
             }
             catch (Exception e)
             {
