@@ -84,6 +84,7 @@ namespace QUABETO.Utils
             myComm.Connection = myConn;
 
             myConn.Open();
+            myComm.ExecuteNonQuery();
             myConn.Close();
         }
         public void ExecNonQuerySql(string DegConn, string DegSQL)

@@ -26,19 +26,19 @@ namespace QUABETO.Utils
             for (X = 1; X <= MyLen; X++)
             {
                 z = Strings.Mid(DegStr, X, 1);
-                if (z == "?")
+                if (z == "ð")
                 {
                     StringType.MidStmtStr(ref MyChar, X, 1, "ğ");
                 }
-                else if (z == "?")
+                else if (z == "Ð")
                 {
                     StringType.MidStmtStr(ref MyChar, X, 1, "Ğ");
                 }
-                else if (z == "?")
+                else if (z == "þ")
                 {
                     StringType.MidStmtStr(ref MyChar, X, 1, "ş");
                 }
-                else if (z == "?")
+                else if (z == "Þ")
                 {
                     StringType.MidStmtStr(ref MyChar, X, 1, "Ş");
                 }

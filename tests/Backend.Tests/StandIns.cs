@@ -14,9 +14,16 @@ namespace Backend.Tests
 
         static readonly Lazy<int> bankPort = new Lazy<int>(() => Start(PosnetBank.Program.Main, PosnetKey));
 
+        static readonly Lazy<int> tdsPort = new Lazy<int>(() => Start(TdsServer.Program.Main, Path.Combine(Path.GetTempPath(), "backend-tests-" + Guid.NewGuid() + ".db")));
+
         public static string BankUrl
         {
             get { return "http://127.0.0.1:" + bankPort.Value; }
+        }
+
+        public static string SqlConnection
+        {
+            get { return "Data Source=127.0.0.1," + tdsPort.Value + ";User ID=sa;Password=test"; }
         }
 
         static int Start(Action<string[]> main, string argument)
