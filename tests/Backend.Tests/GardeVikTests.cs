@@ -29,47 +29,55 @@ namespace Backend.Tests
         }
     }
 
-    // Builds a client in a domain of its own, whose configuration file lacks rolePass.
-    public class MissingSettingProbe : MarshalByRefObject
+    // Builds a client in a domain of its own, whose configuration file the test writes, so that
+    // nothing else in the test run has read the settings first.
+    public class SettingsProbe : MarshalByRefObject
     {
-        public string ConstructorErrors()
+        public string[] Run()
         {
             StringWriter errors = new StringWriter();
             Console.SetError(errors);
-            new TestServiceClient();
-            return errors.ToString();
+            TestServiceClient client = new TestServiceClient();
+            NetworkCredential credentials = client.Credentials();
+            return new[] { credentials.UserName, credentials.Password, client.Signature(1700), errors.ToString() };
         }
     }
 
     public class GardeVikTests
     {
-        [Fact]
-        public void CredentialsAndSignatureComeFromTheSettings()
-        {
-            TestServiceClient client = new TestServiceClient();
-            NetworkCredential credentials = client.Credentials();
-            Assert.Equal("role", credentials.UserName);
-            Assert.Equal("pass", credentials.Password);
-            // MD5 of "ab1700".
-            Assert.Equal("36d7b4599e9d98f1e40eb33e652ba240", client.Signature(1700));
-        }
-
-        [Fact]
-        public void AMissingSettingIsReportedByTheConstructor()
+        static string[] WithSettings(string settings)
         {
             string config = Path.GetTempFileName();
-            File.WriteAllText(config, "<configuration><appSettings><add key='apiKey' value='a'/><add key='secretKey' value='b'/><add key='roleName' value='role'/></appSettings></configuration>");
-            AppDomain domain = AppDomain.CreateDomain("missing", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+            File.WriteAllText(config, "<configuration><appSettings>" + settings + "</appSettings></configuration>");
+            AppDomain domain = AppDomain.CreateDomain("settings", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
             try
             {
-                MissingSettingProbe probe = (MissingSettingProbe)domain.CreateInstanceAndUnwrap(typeof(MissingSettingProbe).Assembly.FullName, typeof(MissingSettingProbe).FullName);
-                Assert.Contains("validateAuthConfig", probe.ConstructorErrors());
+                return ((SettingsProbe)domain.CreateInstanceAndUnwrap(typeof(SettingsProbe).Assembly.FullName, typeof(SettingsProbe).FullName)).Run();
             }
             finally
             {
                 AppDomain.Unload(domain);
                 File.Delete(config);
             }
+        }
+
+        const string ApiKeyAndSecret = "<add key='apiKey' value='a'/><add key='secretKey' value='b'/>";
+
+        [Fact]
+        public void CredentialsAndSignatureComeFromTheSettings()
+        {
+            string[] client = WithSettings(ApiKeyAndSecret + "<add key='roleName' value='role'/><add key='rolePass' value='pass'/>");
+            Assert.Equal("role", client[0]);
+            Assert.Equal("pass", client[1]);
+            // MD5 of "ab1700".
+            Assert.Equal("36d7b4599e9d98f1e40eb33e652ba240", client[2]);
+            Assert.Equal("", client[3]);
+        }
+
+        [Fact]
+        public void AMissingSettingIsReportedByTheConstructor()
+        {
+            Assert.Contains("validateAuthConfig", WithSettings(ApiKeyAndSecret + "<add key='roleName' value='role'/>")[3]);
         }
     }
 }
