@@ -194,16 +194,13 @@ namespace TdsServer
                 types[i] = IntN;
                 foreach (object[] row in rows)
                 {
-                    if (row[i] is string || (row[i] is double && types[i] == IntN))
+                    if (row[i] is string)
                     {
-                        types[i] = row[i] is string ? NVarChar : FltN;
+                        types[i] = NVarChar;
                     }
-                }
-                foreach (object[] row in rows)
-                {
-                    if (types[i] == NVarChar && row[i] != null)
+                    else if (row[i] is double && types[i] == IntN)
                     {
-                        row[i] = Convert.ToString(row[i], CultureInfo.InvariantCulture);
+                        types[i] = FltN;
                     }
                 }
             }
@@ -234,7 +231,7 @@ namespace TdsServer
                 {
                     if (types[i] == NVarChar)
                     {
-                        byte[] text = row[i] == null ? null : Encoding.Unicode.GetBytes((string)row[i]);
+                        byte[] text = row[i] == null ? null : Encoding.Unicode.GetBytes(Convert.ToString(row[i], CultureInfo.InvariantCulture));
                         w.Write((ushort)(text == null ? 0xFFFF : text.Length));
                         w.Write(text ?? new byte[0]);
                     }
