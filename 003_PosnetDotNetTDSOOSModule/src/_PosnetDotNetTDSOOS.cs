@@ -152,6 +152,7 @@ namespace _PosnetDotNetTDSOOSModule
       }
       else
       {
+        this.resp.errorcode = Conversions.ToString(errcode);
         return false;
       }
     }
@@ -203,8 +204,9 @@ namespace _PosnetDotNetTDSOOSModule
         return false;
       }
 
-      // Card data is encrypted only when a card number is given. Otherwise posnetData2 keeps its
-      // current value, which is "" after construction.
+      // Card data is encrypted only when a card number is given. Otherwise posnetData2 is "", so a
+      // card block from an earlier call is not signed again.
+      oostdsresp.posnetData2 = "";
       if (oostdsrqst.ccno.Length > 0) {
 
 

@@ -49,6 +49,10 @@ namespace Backend.Tests
             Assert.Equal("1", posnet.GetTDSMDStatus());
 
             Assert.True(posnet.ConnectAndDoTDSTransaction(back["MerchantPacket"], back["BankPacket"], back["Sign"]));
+
+            // Without a card number, the earlier card block is not kept.
+            Assert.True(posnet.CreateTranRequestDatas("Ali Veli", "1250", "TL", "00", "XID00000000000000005", "Sale"));
+            Assert.Equal("", posnet.GetPosnetData2());
         }
 
         [Fact]
