@@ -19,10 +19,10 @@ namespace QUABETO.Utils
 
             if (HttpContext.Current.Session.IsNewSession)
             {
-                HttpContext.Current.Response.Redirect(FrmName);
                 HttpContext.Current.Application.Lock();
                 HttpContext.Current.Application["ActiveUsers"] = checked(Conversions.ToInteger(HttpContext.Current.Application["ActiveUsers"]) - 1);
                 HttpContext.Current.Application.UnLock();
+                HttpContext.Current.Response.Redirect(FrmName);
             }
         }
 
@@ -87,7 +87,7 @@ namespace QUABETO.Utils
             {
                 if (Conversions.ToBoolean(DegNum))
                 {
-                    RndNo = RuntimeHelpers.GetObjectValue(Conversion.Int(Operators.AddObject(Operators.MultiplyObject(Operators.SubtractObject(x, z), CryptoRnd()), z)));
+                    RndNo = RuntimeHelpers.GetObjectValue(Conversion.Int(Operators.AddObject(Operators.MultiplyObject(Operators.AddObject(Operators.SubtractObject(x, z), 1), CryptoRnd()), z)));
                 }
                 else
                 {
@@ -125,7 +125,7 @@ namespace QUABETO.Utils
             {
                 if (Conversions.ToBoolean(DegNum))
                 {
-                    RndNo = RuntimeHelpers.GetObjectValue(Conversion.Int(Operators.AddObject(Operators.MultiplyObject(Operators.SubtractObject(x, z), CryptoRnd()), z)));
+                    RndNo = RuntimeHelpers.GetObjectValue(Conversion.Int(Operators.AddObject(Operators.MultiplyObject(Operators.AddObject(Operators.SubtractObject(x, z), 1), CryptoRnd()), z)));
                 }
                 else
                 {

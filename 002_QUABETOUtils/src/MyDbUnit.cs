@@ -29,7 +29,14 @@ namespace QUABETO.Utils
 
             myConn.Open();
 
-            answer = Conversions.ToBoolean(myComm.ExecuteScalar());
+            try
+            {
+                answer = Conversions.ToBoolean(myComm.ExecuteScalar());
+            }
+            finally
+            {
+                myConn.Close();
+            }
 
             if (answer)
             {
@@ -39,8 +46,6 @@ namespace QUABETO.Utils
             {
                 answer = false;
             }
-
-            myConn.Close();
 
             return answer;
 
@@ -63,10 +68,16 @@ namespace QUABETO.Utils
             myComm.Connection = myConn;
 
             myConn.Open();
-            answer = RuntimeHelpers.GetObjectValue(myComm.ExecuteScalar());
+            try
+            {
+                answer = RuntimeHelpers.GetObjectValue(myComm.ExecuteScalar());
+            }
+            finally
+            {
+                myConn.Close();
+            }
 
             object ReturnScalarRecordSet = RuntimeHelpers.GetObjectValue(answer);
-            myConn.Close();
 
             return ReturnScalarRecordSet;
         }
@@ -84,8 +95,14 @@ namespace QUABETO.Utils
             myComm.Connection = myConn;
 
             myConn.Open();
-            myComm.ExecuteNonQuery();
-            myConn.Close();
+            try
+            {
+                myComm.ExecuteNonQuery();
+            }
+            finally
+            {
+                myConn.Close();
+            }
         }
         public void ExecNonQuerySql(string DegConn, string DegSQL)
         {
@@ -102,8 +119,14 @@ namespace QUABETO.Utils
             myComm.Connection = myConn;
 
             myConn.Open();
-            myComm.ExecuteNonQuery();
-            myConn.Close();
+            try
+            {
+                myComm.ExecuteNonQuery();
+            }
+            finally
+            {
+                myConn.Close();
+            }
         }
         public void FillDataAdapter(string DegConn, DataSet DegDs, string DegDsString, string DegSQL)
         {
@@ -125,8 +148,14 @@ namespace QUABETO.Utils
             myConn.Open();
 
             MyDataAdapter.SelectCommand = myComm;
-            MyDataAdapter.Fill(DegDs, DegDsString);
-            myConn.Close();
+            try
+            {
+                MyDataAdapter.Fill(DegDs, DegDsString);
+            }
+            finally
+            {
+                myConn.Close();
+            }
         }
         public void BindComboListe(string DegConn, string Sql, DropDownList DDList, string Txt, string Val, bool FirstItem = false)
         {
@@ -190,6 +219,11 @@ namespace QUABETO.Utils
                 }
                 ProjectData.ClearProjectError();
 
+                if (!ShowMsg)
+                {
+                    MyCommand.Connection.Close();
+                    throw;
+                }
             }
             MyCommand.Connection.Close();
         }
@@ -226,6 +260,11 @@ namespace QUABETO.Utils
                 }
                 ProjectData.ClearProjectError();
 
+                if (!ShowMsg)
+                {
+                    SqlCmd.Connection.Close();
+                    throw;
+                }
             }
             SqlCmd.Connection.Close();
         }
@@ -263,6 +302,11 @@ namespace QUABETO.Utils
                 }
                 ProjectData.ClearProjectError();
 
+                if (!ShowMsg)
+                {
+                    SqlCmd.Connection.Close();
+                    throw;
+                }
             }
             SqlCmd.Connection.Close();
         }
@@ -301,6 +345,11 @@ namespace QUABETO.Utils
                 }
                 ProjectData.ClearProjectError();
 
+                if (!ShowMsg)
+                {
+                    MyCommand.Connection.Close();
+                    throw;
+                }
             }
             MyCommand.Connection.Close();
 

@@ -65,6 +65,7 @@ namespace Backend.Tests
             db.KayitGir(conn, "INSERT INTO il VALUES (6, 'Ankara')", message);
             Assert.Equal("Hata: Kayıt Daha Önce Girilmiş !", message.InnerHtml);
             Assert.Equal("red", message.Style["color"]);
+            Assert.Throws<SqlException>(() => db.KayitGir(conn, "INSERT INTO il VALUES (6, 'Ankara')", message, false));
             db.KayitGir(conn, "INSERT INTO ilce VALUES ('Çankaya', 99)", message);
             Assert.Equal("Hata: Kayıt Oluşturulamadı, Tüm Alanları Kontrol Ediniz !", message.InnerHtml);
 
