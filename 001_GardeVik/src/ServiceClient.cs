@@ -18,13 +18,14 @@ namespace GardeVik
             try
             {
                 // If loading or validation throws, the stack trace goes to standard error and
-                // construction still succeeds; members that read a missing setting then fail.
+                // construction fails with that exception.
                 authConfig = ConfigurationManager.getAuthParameters();
                 validateAuthConfig();
             }
             catch (Exception e)
             {
                 Console.Error.WriteLine(e.StackTrace);
+                throw;
             }
         }
 
@@ -57,9 +58,9 @@ namespace GardeVik
             catch (Exception e)
             {
                 Console.Error.WriteLine(e.StackTrace);
+                throw;
             }
 
-            // Null when hashing threw.
             return signature;
         }
 

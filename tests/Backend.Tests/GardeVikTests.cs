@@ -77,7 +77,8 @@ namespace Backend.Tests
         [Fact]
         public void AMissingSettingIsReportedByTheConstructor()
         {
-            Assert.Contains("validateAuthConfig", WithSettings(ApiKeyAndSecret + "<add key='roleName' value='role'/>")[3]);
+            Exception e = Assert.Throws<Exception>(() => WithSettings(ApiKeyAndSecret + "<add key='roleName' value='role'/>"));
+            Assert.Equal("Please enter rolePass as a authentication parameter", e.Message);
         }
     }
 }
