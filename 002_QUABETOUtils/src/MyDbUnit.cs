@@ -220,12 +220,12 @@ namespace QUABETO.Utils
                 ProjectData.ClearProjectError();
 
                 if (!ShowMsg)
-                {
-                    MyCommand.Connection.Close();
                     throw;
-                }
             }
-            MyCommand.Connection.Close();
+            finally
+            {
+                MyCommand.Connection.Close();
+            }
         }
 
         public void KayitGir1(string ConnStr, SqlCommand SqlCmd, System.Web.UI.HtmlControls.HtmlGenericControl Message, bool ShowMsg = true)
@@ -261,12 +261,12 @@ namespace QUABETO.Utils
                 ProjectData.ClearProjectError();
 
                 if (!ShowMsg)
-                {
-                    SqlCmd.Connection.Close();
                     throw;
-                }
             }
-            SqlCmd.Connection.Close();
+            finally
+            {
+                SqlCmd.Connection.Close();
+            }
         }
 
         public void KayitUpd(string ConnStr, SqlCommand SqlCmd, System.Web.UI.HtmlControls.HtmlGenericControl Message, DataGrid dg, bool ShowMsg = true)
@@ -303,12 +303,12 @@ namespace QUABETO.Utils
                 ProjectData.ClearProjectError();
 
                 if (!ShowMsg)
-                {
-                    SqlCmd.Connection.Close();
                     throw;
-                }
             }
-            SqlCmd.Connection.Close();
+            finally
+            {
+                SqlCmd.Connection.Close();
+            }
         }
 
         public void KayitSil(string ConnStr, string SqlStr, System.Web.UI.HtmlControls.HtmlGenericControl Message, bool ShowMsg = true)
@@ -346,12 +346,12 @@ namespace QUABETO.Utils
                 ProjectData.ClearProjectError();
 
                 if (!ShowMsg)
-                {
-                    MyCommand.Connection.Close();
                     throw;
-                }
             }
-            MyCommand.Connection.Close();
+            finally
+            {
+                MyCommand.Connection.Close();
+            }
 
         }
     }
