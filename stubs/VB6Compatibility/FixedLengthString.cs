@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.VisualBasic.Compatibility.VB6.FixedLengthString: only the members that
-// 003_PosnetDotNetTDSOOSModule calls. A new string holds that many spaces, so a native call
+// PosnetDotNetTDSOOSModule calls. A new string holds that many spaces, so a native call
 // handed its Value sees the buffer's size.
 namespace Microsoft.VisualBasic.Compatibility.VB6
 {
