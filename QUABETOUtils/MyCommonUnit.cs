@@ -6,7 +6,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
-using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 
 namespace QUABETO.Utils
@@ -71,53 +70,50 @@ namespace QUABETO.Utils
         public object generatePassword(object DegNum)
         {
             object counter;
-            object i;
-            object z = 48;
-            object x = 57;
-            object a = 65;
+            object firstDigit = 48;
+            object lastDigit = 57;
+            object firstUpper = 65;
             object length;
             object answer;
             object RndNo;
-            object n = 90;
-            object ch = 97;
-            object CH = 122;
+            object lastUpper = 90;
+            object firstLower = 97;
+            object lastLower = 122;
             length = 18;
             answer = "";
             for (counter = 0; Operators.ConditionalCompareObjectNotEqual(counter, length, false); counter = Operators.AddObject(counter, 1))
             {
                 if (Conversions.ToBoolean(DegNum))
                 {
-                    RndNo = RuntimeHelpers.GetObjectValue(Conversion.Int(Operators.AddObject(Operators.MultiplyObject(Operators.AddObject(Operators.SubtractObject(x, z), 1), CryptoRnd()), z)));
+                    RndNo = Conversion.Int(Operators.AddObject(Operators.MultiplyObject(Operators.AddObject(Operators.SubtractObject(lastDigit, firstDigit), 1), CryptoRnd()), firstDigit));
                 }
                 else
                 {
                     if (Conversion.Int(9.0f * CryptoRnd() + 2.0f) > 4.0f)
                     {
-                        RndNo = RuntimeHelpers.GetObjectValue(Conversion.Int(Operators.AddObject(Operators.MultiplyObject(Operators.AddObject(Operators.SubtractObject(n, a), 1), CryptoRnd()), a)));
+                        RndNo = Conversion.Int(Operators.AddObject(Operators.MultiplyObject(Operators.AddObject(Operators.SubtractObject(lastUpper, firstUpper), 1), CryptoRnd()), firstUpper));
                     }
                     else
                     {
-                        RndNo = RuntimeHelpers.GetObjectValue(Conversion.Int(Operators.AddObject(Operators.MultiplyObject(Operators.AddObject(Operators.SubtractObject(CH, ch), 1), CryptoRnd()), ch)));
+                        RndNo = Conversion.Int(Operators.AddObject(Operators.MultiplyObject(Operators.AddObject(Operators.SubtractObject(lastLower, firstLower), 1), CryptoRnd()), firstLower));
                     }
                 }
                 answer = Operators.AddObject(answer, Strings.Chr(Conversions.ToInteger(RndNo)));
             }
-            i = RuntimeHelpers.GetObjectValue(answer);
-            return i;
+            return answer;
         }
         public object generatePasswordforDuWebDers(object DegNum)
         {
             object counter;
-            object i;
-            object z = 48;
-            object x = 57;
-            object a = 65;
+            object firstDigit = 48;
+            object lastDigit = 57;
+            object firstUpper = 65;
             object length;
             object answer;
             object RndNo;
-            object n = 90;
-            object ch = 97;
-            object CH = 122;
+            object lastUpper = 90;
+            object firstLower = 97;
+            object lastLower = 122;
             length = 18;
             //$ 18 Karakter uzunlugunda Sifre yaratir
             answer = "";
@@ -125,23 +121,22 @@ namespace QUABETO.Utils
             {
                 if (Conversions.ToBoolean(DegNum))
                 {
-                    RndNo = RuntimeHelpers.GetObjectValue(Conversion.Int(Operators.AddObject(Operators.MultiplyObject(Operators.AddObject(Operators.SubtractObject(x, z), 1), CryptoRnd()), z)));
+                    RndNo = Conversion.Int(Operators.AddObject(Operators.MultiplyObject(Operators.AddObject(Operators.SubtractObject(lastDigit, firstDigit), 1), CryptoRnd()), firstDigit));
                 }
                 else
                 {
                     if (Conversion.Int(9.0f * CryptoRnd() + 2.0f) > 4.0f)
                     {
-                        RndNo = RuntimeHelpers.GetObjectValue(Conversion.Int(Operators.AddObject(Operators.MultiplyObject(Operators.AddObject(Operators.SubtractObject(n, a), 1), CryptoRnd()), a)));
+                        RndNo = Conversion.Int(Operators.AddObject(Operators.MultiplyObject(Operators.AddObject(Operators.SubtractObject(lastUpper, firstUpper), 1), CryptoRnd()), firstUpper));
                     }
                     else
                     {
-                        RndNo = RuntimeHelpers.GetObjectValue(Conversion.Int(Operators.AddObject(Operators.MultiplyObject(Operators.AddObject(Operators.SubtractObject(CH, ch), 1), CryptoRnd()), ch)));
+                        RndNo = Conversion.Int(Operators.AddObject(Operators.MultiplyObject(Operators.AddObject(Operators.SubtractObject(lastLower, firstLower), 1), CryptoRnd()), firstLower));
                     }
                 }
                 answer = Operators.AddObject(answer, Strings.Chr(Conversions.ToInteger(RndNo)));
             }
-            i = RuntimeHelpers.GetObjectValue(answer);
-            return i;
+            return answer;
         }
     }
 }

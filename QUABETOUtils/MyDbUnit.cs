@@ -5,7 +5,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Globalization;
 
@@ -70,16 +69,14 @@ namespace QUABETO.Utils
             myConn.Open();
             try
             {
-                answer = RuntimeHelpers.GetObjectValue(myComm.ExecuteScalar());
+                answer = myComm.ExecuteScalar();
             }
             finally
             {
                 myConn.Close();
             }
 
-            object ReturnScalarRecordSet = RuntimeHelpers.GetObjectValue(answer);
-
-            return ReturnScalarRecordSet;
+            return answer;
         }
         public void ExecSql(string DegConn, string DegSQL)
         {
@@ -159,7 +156,7 @@ namespace QUABETO.Utils
         }
         public void BindComboListe(string DegConn, string Sql, DropDownList DDList, string Txt, string Val, bool FirstItem = false)
         {
-            object ds;
+            DataSet ds;
 
 
             SqlConnection Conn;
@@ -170,8 +167,8 @@ namespace QUABETO.Utils
             ds = new DataSet();
 
             //$ CList = Combo List
-            da.Fill((DataSet)ds, "CList");
-            DDList.DataSource = RuntimeHelpers.GetObjectValue(NewLateBinding.LateGet(NewLateBinding.LateGet(ds, null, "Tables", new object[] { "CList" }, null, null, null), null, "DefaultView", new object[0], null, null, null));
+            da.Fill(ds, "CList");
+            DDList.DataSource = ds.Tables["CList"].DefaultView;
             DDList.DataTextField = Txt;
             DDList.DataValueField = Val;
 
@@ -204,10 +201,9 @@ namespace QUABETO.Utils
             catch (SqlException e)
             {
                 ProjectData.SetProjectError(e);
-                SqlException myEx = e;
                 if (ShowMsg)
                 {
-                    if (myEx.Number == 2627)
+                    if (e.Number == 2627)
                     {
                         Message.InnerHtml = "Hata: Kayıt Daha Önce Girilmiş !";
                     }
@@ -236,7 +232,7 @@ namespace QUABETO.Utils
             {
                 SqlCmd.ExecuteNonQuery();
 
-                if (ShowMsg == true)
+                if (ShowMsg)
                 {
                     Message.InnerHtml = "Kayıt Güncellendi";
                     Message.Style["color"] = "Navy";
@@ -245,10 +241,9 @@ namespace QUABETO.Utils
             catch (SqlException e)
             {
                 ProjectData.SetProjectError(e);
-                SqlException myEx = e;
-                if (ShowMsg == true)
+                if (ShowMsg)
                 {
-                    if (myEx.Number == 2627)
+                    if (e.Number == 2627)
                     {
                         Message.InnerHtml = "Hata: Kayıt Daha Önce Girilmiş !";
                     }
@@ -287,10 +282,9 @@ namespace QUABETO.Utils
             catch (SqlException e)
             {
                 ProjectData.SetProjectError(e);
-                SqlException myEx = e;
                 if (ShowMsg)
                 {
-                    if (myEx.Number == 2627)
+                    if (e.Number == 2627)
                     {
                         Message.InnerHtml = "Hata: Kayıt Daha Önce Girilmiş !";
                     }
@@ -330,10 +324,9 @@ namespace QUABETO.Utils
             catch (SqlException e)
             {
                 ProjectData.SetProjectError(e);
-                SqlException myEx = e;
                 if (ShowMsg)
                 {
-                    if (myEx.Number == 547)
+                    if (e.Number == 547)
                     {
                         Message.InnerHtml = "Hata: Kayıda Bağlı Detay Bilgiler Mevcut, Kayıt Silinemez !";
                     }

@@ -16,7 +16,7 @@ namespace QUABETO.Utils
             string MyChar = "";
 
             int X;
-            string z;
+            string character;
             int MyLen;
 
             MyLen = Strings.Len(DegStr);
@@ -25,28 +25,28 @@ namespace QUABETO.Utils
             MyChar = DegStr;
             for (X = 1; X <= MyLen; X++)
             {
-                z = Strings.Mid(DegStr, X, 1);
-                if (z == "ð")
+                character = Strings.Mid(DegStr, X, 1);
+                if (character == "ð")
                 {
                     StringType.MidStmtStr(ref MyChar, X, 1, "ğ");
                 }
-                else if (z == "Ð")
+                else if (character == "Ð")
                 {
                     StringType.MidStmtStr(ref MyChar, X, 1, "Ğ");
                 }
-                else if (z == "þ")
+                else if (character == "þ")
                 {
                     StringType.MidStmtStr(ref MyChar, X, 1, "ş");
                 }
-                else if (z == "Þ")
+                else if (character == "Þ")
                 {
                     StringType.MidStmtStr(ref MyChar, X, 1, "Ş");
                 }
-                else if (z == "ı")
+                else if (character == "ı")
                 {
                     StringType.MidStmtStr(ref MyChar, X, 1, "I");
                 }
-                else if (z == "i")
+                else if (character == "i")
                 {
                     StringType.MidStmtStr(ref MyChar, X, 1, "İ");
                 }
@@ -58,9 +58,8 @@ namespace QUABETO.Utils
         public void DDAktar(DropDownList Src, DropDownList Dest)
         {
             //$Bir DropDownList'den Digerine Aktarir
-            int cnt = 0;
             int sayac;
-            for (sayac = cnt; sayac <= (Src.Items.Count - 1); sayac++)
+            for (sayac = 0; sayac <= (Src.Items.Count - 1); sayac++)
             {
                 Dest.Items.Add(Src.Items[sayac].Text);
                 Dest.Items[Dest.Items.Count - 1].Value = Src.Items[sayac].Value;

@@ -14,10 +14,10 @@ namespace QUABETO.Utils
         public bool FileExists(int DegFileName, string DegServerPath, string DegFileFormat)
         {
             bool answer;
-            string Cnt;
+            string FilePath;
             //$ Belirtilen isimde dosya var mı ?
-            Cnt = DegServerPath + Conversions.ToString(DegFileName) + DegFileFormat;
-            if (File.Exists(Strings.Trim(Cnt)))
+            FilePath = DegServerPath + Conversions.ToString(DegFileName) + DegFileFormat;
+            if (File.Exists(Strings.Trim(FilePath)))
             {
                 answer = true;
             }
