@@ -37,7 +37,7 @@ namespace _PosnetDotNetTDSOOSModule
     /// Cuts at the first NUL and trims, so native buffer padding is removed. Example: "1250\0   "
     /// becomes "1250". A NUL in position 1 gives "".
     /// </summary>
-    private object RemoveNullChars(string text)
+    private string RemoveNullChars(string text)
     {
       int charPos;
       charPos = Strings.InStr(text, "\0", CompareMethod.Binary);
@@ -131,20 +131,20 @@ namespace _PosnetDotNetTDSOOSModule
       string userName = "";
       string password = "";
       // Username and password are passed as empty strings.
-      errcode = M_YKB_POSNET_3DS_Communication_DLL.YKB_3DS_CheckAndResolveMerchantData(ref (this.merc.mid), ref (this.merc.tid), ref (userName), ref (password), ref (this.merc.key), ref (merchantData), ref (bankData), ref (sign), ref (oostdsresp.amount), ref (oostdsresp.currencyCode), ref (this.resp.instcount), ref (oostdsresp.xid), ref (this.resp.totalPoint), ref (this.resp.totalPointAmount), ref (oostdsresp.tdsStatus), ref (oostdsresp.tdsMDStatus), ref (oostdsresp.tdsMessage), ref (this.resp.errormessage));
+      errcode = M_YKB_POSNET_3DS_Communication_DLL.YKB_3DS_CheckAndResolveMerchantData(ref this.merc.mid, ref this.merc.tid, ref userName, ref password, ref this.merc.key, ref merchantData, ref bankData, ref sign, ref oostdsresp.amount, ref oostdsresp.currencyCode, ref this.resp.instcount, ref oostdsresp.xid, ref this.resp.totalPoint, ref this.resp.totalPointAmount, ref oostdsresp.tdsStatus, ref oostdsresp.tdsMDStatus, ref oostdsresp.tdsMessage, ref this.resp.errormessage);
 
       // The outputs are cleaned even when errcode is non-zero, so the getters show whatever the
       // native call wrote.
-      oostdsresp.amount = Conversions.ToString(RemoveNullChars(oostdsresp.amount));
-      oostdsresp.currencyCode = Conversions.ToString(RemoveNullChars(oostdsresp.currencyCode));
-      this.resp.instcount = Conversions.ToString(RemoveNullChars(this.resp.instcount));
-      oostdsresp.xid = Conversions.ToString(RemoveNullChars(oostdsresp.xid));
-      this.resp.totalPoint = Conversions.ToString(RemoveNullChars(this.resp.totalPoint));
-      this.resp.totalPointAmount = Conversions.ToString(RemoveNullChars(this.resp.totalPointAmount));
-      oostdsresp.tdsStatus = Conversions.ToString(RemoveNullChars(oostdsresp.tdsStatus));
-      oostdsresp.tdsMDStatus = Conversions.ToString(RemoveNullChars(oostdsresp.tdsMDStatus));
-      oostdsresp.tdsMessage = Conversions.ToString(RemoveNullChars(oostdsresp.tdsMessage));
-      this.resp.errormessage = Conversions.ToString(RemoveNullChars(this.resp.errormessage));
+      oostdsresp.amount = RemoveNullChars(oostdsresp.amount);
+      oostdsresp.currencyCode = RemoveNullChars(oostdsresp.currencyCode);
+      this.resp.instcount = RemoveNullChars(this.resp.instcount);
+      oostdsresp.xid = RemoveNullChars(oostdsresp.xid);
+      this.resp.totalPoint = RemoveNullChars(this.resp.totalPoint);
+      this.resp.totalPointAmount = RemoveNullChars(this.resp.totalPointAmount);
+      oostdsresp.tdsStatus = RemoveNullChars(oostdsresp.tdsStatus);
+      oostdsresp.tdsMDStatus = RemoveNullChars(oostdsresp.tdsMDStatus);
+      oostdsresp.tdsMessage = RemoveNullChars(oostdsresp.tdsMessage);
+      this.resp.errormessage = RemoveNullChars(this.resp.errormessage);
 
       if (errcode == 0)
       {
@@ -190,11 +190,11 @@ namespace _PosnetDotNetTDSOOSModule
 
       bankdata_temp = bankdata.Value;
 
-      errcode = M_YKB_POSNET_3DS_Communication_DLL.YKB_3DS_CreateTranRequestData(ref (this.merc.id), ref (this.merc.mid), ref (this.merc.tid), ref (oostdsrqst.custName), ref (oostdsrqst.trantype), ref (oostdsrqst.amount), ref (oostdsrqst.currencyCode), ref (oostdsrqst.instnumber), ref (oostdsrqst.xid), ref (this.merc.key), ref (bankdata_temp));
+      errcode = M_YKB_POSNET_3DS_Communication_DLL.YKB_3DS_CreateTranRequestData(ref this.merc.id, ref this.merc.mid, ref this.merc.tid, ref oostdsrqst.custName, ref oostdsrqst.trantype, ref oostdsrqst.amount, ref oostdsrqst.currencyCode, ref oostdsrqst.instnumber, ref oostdsrqst.xid, ref this.merc.key, ref bankdata_temp);
 
       if (errcode == 0)
       {
-        oostdsresp.posnetData1 = Conversions.ToString(RemoveNullChars(bankdata_temp));
+        oostdsresp.posnetData1 = RemoveNullChars(bankdata_temp);
       }
       else
       {
@@ -215,11 +215,11 @@ namespace _PosnetDotNetTDSOOSModule
         bankdata_temp = bankdata2.Value;
 
 
-        errcode = M_YKB_POSNET_3DS_Communication_DLL.YKB_3DS_CreateTranRequestData2(ref (oostdsrqst.ccno), ref (oostdsrqst.expdate), ref (oostdsrqst.cvc), ref (this.merc.key), ref (bankdata_temp));
+        errcode = M_YKB_POSNET_3DS_Communication_DLL.YKB_3DS_CreateTranRequestData2(ref oostdsrqst.ccno, ref oostdsrqst.expdate, ref oostdsrqst.cvc, ref this.merc.key, ref bankdata_temp);
 
         if (errcode == 0)
         {
-          oostdsresp.posnetData2 = Conversions.ToString(RemoveNullChars(bankdata_temp));
+          oostdsresp.posnetData2 = RemoveNullChars(bankdata_temp);
         }
         else
         {
@@ -230,25 +230,25 @@ namespace _PosnetDotNetTDSOOSModule
 
       }
 
-      Microsoft.VisualBasic.Compatibility.VB6.FixedLengthString merchantdata = new Microsoft.VisualBasic.Compatibility.VB6.FixedLengthString(300);
-      string merchantdata_temp;
+      Microsoft.VisualBasic.Compatibility.VB6.FixedLengthString signdata = new Microsoft.VisualBasic.Compatibility.VB6.FixedLengthString(300);
+      string signdata_temp;
 
-      merchantdata_temp = merchantdata.Value;
+      signdata_temp = signdata.Value;
 
       // Must run after both data blocks are built, because the sign covers posnetData1 and
       // posnetData2.
-      errcode = M_YKB_POSNET_3DS_Communication_DLL.YKB_3DS_GenerateSign(ref (this.merc.id), ref (this.merc.mid), ref (this.merc.tid), ref (oostdsresp.posnetData1), ref (oostdsresp.posnetData2), ref (this.merc.key), ref (merchantdata_temp));
+      errcode = M_YKB_POSNET_3DS_Communication_DLL.YKB_3DS_GenerateSign(ref this.merc.id, ref this.merc.mid, ref this.merc.tid, ref oostdsresp.posnetData1, ref oostdsresp.posnetData2, ref this.merc.key, ref signdata_temp);
 
       if (errcode == 0)
       {
 
-        oostdsresp.sign = Conversions.ToString(RemoveNullChars(merchantdata_temp));
+        oostdsresp.sign = RemoveNullChars(signdata_temp);
 
       }
       else
       {
         this.resp.errorcode = Conversions.ToString(errcode);
-        this.resp.errormessage = merchantdata_temp;
+        this.resp.errormessage = signdata_temp;
         return false;
       }
 
